@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members, so attaching it changes nothing.
+/// </summary>
+public class LevelMenuListener : MonoBehaviour {
+}
