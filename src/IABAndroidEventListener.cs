@@ -20,6 +20,15 @@ public class IABAndroidEventListener : MonoBehaviour
 		
 	void Start()
 	{
+		OnLevelWasLoaded(Application.loadedLevel);
+		DontDestroyOnLoad(gameObject);
+	}
+	
+	/// <summary>
+	/// Finds the new scene's store buttons or pause-page label; this object lives through scene loads.
+	/// </summary>
+	void OnLevelWasLoaded(int level)
+	{
 		for (int i = 0; i < 4; i++)
 		{
 			if (Application.loadedLevel == 1)
@@ -33,16 +42,12 @@ public class IABAndroidEventListener : MonoBehaviour
 		if (Application.loadedLevel > 2)
 		{
 			levelBagsText = GameObject.Find("Chin Meter/Camera/Pause Anchor/Panel/Slot3Text").GetComponent<UILabel>();
-			GameObject.Find("Chin Meter/Camera/Pause Anchor").SetActiveRecursively(false);
 			StartCoroutine(setStoreTextures(0));
 		}
-		else
+		else if (Application.loadedLevel == 1)
 		{
 			StartCoroutine(setStoreTextures(1));
 		}
-		
-			
-		DontDestroyOnLoad(gameObject);
 	}
 	
 	void OnEnable()

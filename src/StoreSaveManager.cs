@@ -173,6 +173,14 @@ public class StoreSaveManager : MonoBehaviour {
     }
 
 
+    /// <summary>
+    /// This object lives through scene loads, so each new scene gets its counts and slot locks here.
+    /// </summary>
+    void OnLevelWasLoaded(int level)
+    {
+        OnEnable();
+    }
+
     void OnDisable()
     {
 		

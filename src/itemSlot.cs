@@ -141,21 +141,21 @@ public class itemSlot : MonoBehaviour {
         {
             case "slotHolder1":
                 sprite_background.spriteName = (StoreSaveManager.lockCode_bagSlots[0] == 0) ? "bag_locked" : "bag_unlocked";
-				// The suffix is appended, not replaced, so calling this twice gives names such as
-				// "slotHolder1(unlocked)(unlocked)" that no longer match.
-				gameObject.name = (StoreSaveManager.lockCode_bagSlots[0] == 0) ? gameObject.name + "(locked)" : gameObject.name + "(unlocked)";
+				// The name comes from the placement, so calling this again after a purchase renames
+				// the slot instead of stacking suffixes.
+				gameObject.name = (StoreSaveManager.lockCode_bagSlots[0] == 0) ? placement + "(locked)" : placement + "(unlocked)";
                 break;
             case "slotHolder2":
                 sprite_background.spriteName = (StoreSaveManager.lockCode_bagSlots[1] == 0) ? "bag_locked" : "bag_unlocked";
-				gameObject.name = (StoreSaveManager.lockCode_bagSlots[1] == 0) ? gameObject.name + "(locked)" : gameObject.name + "(unlocked)";
+				gameObject.name = (StoreSaveManager.lockCode_bagSlots[1] == 0) ? placement + "(locked)" : placement + "(unlocked)";
                 break;
             case "slotHolder3":
                 sprite_background.spriteName = (StoreSaveManager.lockCode_bagSlots[2] == 0) ? "bag_locked" : "bag_unlocked";
-				gameObject.name = (StoreSaveManager.lockCode_bagSlots[2] == 0) ? gameObject.name + "(locked)" : gameObject.name + "(unlocked)";
+				gameObject.name = (StoreSaveManager.lockCode_bagSlots[2] == 0) ? placement + "(locked)" : placement + "(unlocked)";
                 break;
             case "slotHolder4":
                 sprite_background.spriteName = (StoreSaveManager.lockCode_bagSlots[3] == 0) ? "bag_locked" : "bag_unlocked";
-				gameObject.name = (StoreSaveManager.lockCode_bagSlots[3] == 0) ? gameObject.name + "(locked)" : gameObject.name + "(unlocked)";
+				gameObject.name = (StoreSaveManager.lockCode_bagSlots[3] == 0) ? placement + "(locked)" : placement + "(unlocked)";
                 break;
         }
     }

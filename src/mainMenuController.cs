@@ -35,6 +35,10 @@ public class mainMenuController : MonoBehaviour {
 		creditsPanel = GameObject.Find("UIRoot/Camera/Anchor/uipanel_credits");
 		guiTex_levelPlay = levelController.transform.Find("levelscreen/playButton").guiTexture;
 		menuHit = Camera.main.GetComponent<GUILayer>();
+		// Levels already open show no lock icon.
+		for(int i = 0; i < 8; i++){
+			StoreSaveManager.guiTex_levelLocks[i].enabled = StoreSaveManager.lockCode_levels[i] == 0;
+		}
 		waitToPress = false;
 		levelSelect = levelController.transform.position.x == 0;
 		audio.volume = 1;

@@ -24,6 +24,12 @@ namespace UnityEngine
 			}
 		}
 
+		public void SetParent(Transform parent, bool worldPositionStays)
+		{
+			if (worldPositionStays) this.parent = parent;
+			else SetParentRaw(parent);
+		}
+
 		internal void SetParentRaw(Transform value)
 		{
 			if (parentTransform != null) parentTransform.children.Remove(this);

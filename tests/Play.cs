@@ -1,0 +1,65 @@
+// Test helper: starts the game as a fresh app through the player's own scenes and commands, and keeps the log.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+	public static readonly List<string> log = new List<string>();
+	static readonly List<KeyValuePair<FieldInfo, object>> statics = new List<KeyValuePair<FieldInfo, object>>();
+
+	static Play()
+	{
+		Scenes.Register();
+		Engine.log = line => log.Add(line);
+		foreach (Type t in typeof(controller).Assembly.GetTypes())
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly && !t.IsGenericTypeDefinition) statics.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
+	}
+
+	static object Copy(object value)
+	{
+		Array a = value as Array;
+		return a != null ? a.Clone() : value;
+	}
+
+	/// <summary>A fresh app (its statics as at launch) with these saved prefs, started at the scene.</summary>
+	public static void Boot(int scene, params (string key, int value)[] prefs)
+	{
+		foreach (var s in statics) s.Key.SetValue(null, Copy(s.Value));
+		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+		File.WriteAllLines(file, prefs.Select(p => p.key + "\t" + p.value));
+		Environment.SetEnvironmentVariable("PLAYER_PREFS_FILE", file);
+		log.Clear();
+		Engine.Boot(scene);
+	}
+
+	/// <summary>Runs player commands, one a line; returns what they printed.</summary>
+	public static List<string> Run(string commands)
+	{
+		var printed = new List<string>();
+		foreach (string line in commands.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0))
+		{
+			string said = Program.Run(Program.Split(line));
+			if (said != null) printed.Add(said);
+		}
+		return printed;
+	}
+
+	public static GameObject Find(string name) { return Program.FindAny(name); }
+
+	public static T Get<T>(string name) where T : class { return Find(name).GetComponent<T>(); }
+
+	public static string Text(string name) { return Get<UILabel>(name).text; }
+
+	public static string Texture(string name) { return Find(name).guiTexture.texture.name; }
+
+	/// <summary>No exception was logged since the boot.</summary>
+	public static void Clean() { Assert.DoesNotContain(log, l => l.Contains("Exception")); }
+}
