@@ -1136,6 +1136,7 @@ public class controller : MonoBehaviour {
                     else if (hit.transform.name == "Slot3") {
                         if(StoreSaveManager.lockCode_bagSlots[3] == 0) {
                             character.stationary = true;
+                            StartCoroutine(sendPurchaseWithVerify("NCons_ItemSlots", 1));
                         }
                     }
                     else if(hit.transform.name == "Quit") {
