@@ -140,19 +140,17 @@ public static class Program
 		return null;
 	}
 
-	/// <summary>Finds an object by name or path, active or not (an active one first).</summary>
+	/// <summary>Finds an object by name or by a path from any object, active or not (an active one first).</summary>
 	public static GameObject FindAny(string name)
 	{
 		GameObject active = GameObject.Find(name);
 		if (active != null) return active;
 		foreach (GameObject go in Engine.SceneObjects())
 		{
-			if (!name.Contains("/") && go.name == name) return go;
-			if (name.Contains("/") && go.transform.parent == null && name.StartsWith(go.name + "/"))
-			{
-				Transform t = go.transform.Find(name.Substring(go.name.Length + 1));
-				if (t != null) return t.gameObject;
-			}
+			if (go.name == name) return go;
+			if (!name.StartsWith(go.name + "/")) continue;
+			Transform t = go.transform.Find(name.Substring(go.name.Length + 1));
+			if (t != null) return t.gameObject;
 		}
 		return null;
 	}
