@@ -139,6 +139,8 @@ public static partial class Scenes
 			Engine.RegisterPrefab("StoreUI/" + name, () => Texture(name));
 		}
 		Engine.RegisterPrefab("chaching", () => Clip("chaching", 1));
+		// The five-star break is told from the pause page by this clip being there.
+		Engine.RegisterPrefab("Steam Whistle", () => Clip("Steam Whistle", 2));
 		RegisterLevelPrefabs();
 	}
 

@@ -63,3 +63,26 @@ public static class Play
 	/// <summary>No exception was logged since the boot.</summary>
 	public static void Clean() { Assert.DoesNotContain(log, l => l.Contains("Exception")); }
 }
+
+public static class Levels
+{
+	/// <summary>Boots a level scene directly and plays past ready and go.</summary>
+	public static controller Start(int scene, params (string key, int value)[] prefs)
+	{
+		Play.Boot(scene, prefs);
+		Play.Run("wait 4");
+		return Play.Get<controller>("Platform");
+	}
+
+	/// <summary>From the menu: level one with the bag as the drags leave it, past ready and go.</summary>
+	public static controller FromMenu(string drags, params (string key, int value)[] prefs)
+	{
+		Play.Boot(1, prefs);
+		Play.Run("wait 0.5\nclick level-one\nclick playButton\nwait 1\n" + drags + "\nwait 1\nclick consPlayButton\nwait 2.2\nwait 4");
+		return Play.Get<controller>("Platform");
+	}
+
+	public static int Score() { return int.Parse(Play.Text("Chin Meter/Camera/Score Anchor/Panel/score")); }
+
+	public static void Fall() { Play.Run("enter \"Sosumi Parent\" FallTriggerZone\nwait 4"); }
+}
