@@ -141,6 +141,11 @@ public static partial class Scenes
 		Engine.RegisterPrefab("chaching", () => Clip("chaching", 1));
 		// The five-star break is told from the pause page by this clip being there.
 		Engine.RegisterPrefab("Steam Whistle", () => Clip("Steam Whistle", 2));
+		foreach (string clip in new[] { "Dragon/dragon 1", "Dragon/dragonRoar", "Dragon/Medusa" })
+		{
+			string path = clip;
+			Engine.RegisterPrefab(path, () => Clip(path.Substring(7), 2));
+		}
 		RegisterLevelPrefabs();
 	}
 

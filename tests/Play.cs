@@ -30,8 +30,12 @@ public static class Play
 	}
 
 	/// <summary>A fresh app (its statics as at launch) with these saved prefs, started at the scene.</summary>
-	public static void Boot(int scene, params (string key, int value)[] prefs)
+	public static void Boot(int scene, params (string key, int value)[] prefs) { Boot(scene, RuntimePlatform.Android, 640, 960, prefs); }
+
+	public static void Boot(int scene, RuntimePlatform platform, int width, int height, params (string key, int value)[] prefs)
 	{
+		Engine.SetPlatform(platform);
+		Engine.SetScreen(width, height);
 		foreach (var s in statics) s.Key.SetValue(null, Copy(s.Value));
 		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
 		File.WriteAllLines(file, prefs.Select(p => p.key + "\t" + p.value));
@@ -61,7 +65,7 @@ public static class Play
 	public static string Texture(string name) { return Find(name).guiTexture.texture.name; }
 
 	/// <summary>No exception was logged since the boot.</summary>
-	public static void Clean() { Assert.DoesNotContain(log, l => l.Contains("Exception")); }
+	public static void Clean() { Assert.Null(log.FirstOrDefault(l => l.Contains("Exception"))); }
 }
 
 public static class Levels

@@ -192,9 +192,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random rng = new System.Random();
-		/// <summary>Seeds the generator, so a test can repeat a run.</summary>
-		public static int seed { set { rng = new System.Random(value); } }
+		static readonly System.Random rng = new System.Random();
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
 	}

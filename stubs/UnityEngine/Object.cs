@@ -71,7 +71,7 @@ namespace UnityEngine
 		public static void Destroy(Object target)
 		{
 			Component c = target as Component;
-			if (c != null)
+			if ((object)c != null)
 			{
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
