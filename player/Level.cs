@@ -97,8 +97,7 @@ public static partial class Scenes
 			fireworksScript script = Add<fireworksScript>(go);
 			script.explosionLayers = blastLayers;
 			script.explosionPoint = Make("explosionPoint", go, 0, 2);
-			script.animationRoot = Make("animationRoot", go);
-			Anims(script.animationRoot, "Shoot");
+			script.animationRoot = Anims(Make("animationRoot", go), "Shoot").gameObject;
 			return go;
 		}) };
 		grenades = new[] { Prefab("Prefabs/Fireworks/holyGrenade", () =>
@@ -114,8 +113,7 @@ public static partial class Scenes
 		{
 			GameObject go = Body("fireworkBG", null, 31, "Untagged");
 			fireworkBGScript script = Add<fireworkBGScript>(go);
-			script.animationRoot = Make("animationRoot", go);
-			Anims(script.animationRoot, "Shoot");
+			script.animationRoot = Anims(Make("animationRoot", go), "Shoot").gameObject;
 			return go;
 		}) };
 	}
@@ -165,10 +163,8 @@ public static partial class Scenes
 
 		character chin = Add<character>(parent);
 		chin.sosumiChild = sosumi;
-		chin.healthEffect = Make("HealthEffect", sosumi);
-		Anims(chin.healthEffect, "HealthEffect");
-		chin.zodiacEffect = Make("ZodiacEffect", sosumi);
-		Anims(chin.zodiacEffect, "ZodiacEffect");
+		chin.healthEffect = Anims(Make("HealthEffect", sosumi), "HealthEffect").gameObject;
+		chin.zodiacEffect = Anims(Make("ZodiacEffect", sosumi), "ZodiacEffect").gameObject;
 		chin.zodiacEffectAnim = AnimClip("ZodiacEffect", 1);
 		chin.healthEffectAnim = AnimClip("HealthEffect", 1);
 		chin.reactionAnim = AnimClip("Reaction", 0.5f);
@@ -200,22 +196,18 @@ public static partial class Scenes
 		control.goButton = Gui("goButton", null, 0.5f, 0.5f, 0, 0, 2).guiTexture;
 		foreach (string suit in new[] { "regularSuit", "bruceLeeSuit", "queensGuardSuit", "mimeSuit", "herculesSuit", "popeSuit", "slotLocked", "slotUnlocked", "starGrey", "starFill" })
 			typeof(controller).GetField(suit).SetValue(control, Texture(suit));
-		control.buddhaShield = Make("BuddhaShield", sosumi);
-		Anims(control.buddhaShield, "BuddaEffect");
+		control.buddhaShield = Anims(Make("BuddhaShield", sosumi), "BuddaEffect").gameObject;
 		control.bruceLeeShield = Make("BruceLeeShield", sosumi);
-		control.bruceLeeEffect = Make("BruceLeeEffect", sosumi);
-		Anims(control.bruceLeeEffect, "BruceLeeEffect");
+		control.bruceLeeEffect = Anims(Make("BruceLeeEffect", sosumi), "BruceLeeEffect").gameObject;
 		if (scene == 7)
 		{
-			control.queenGuardEffect = Make("QueenGuardEffect", sosumi);
-			Anims(control.queenGuardEffect, "QueenGuardEffect");
+			control.queenGuardEffect = Anims(Make("QueenGuardEffect", sosumi), "QueenGuardEffect").gameObject;
 		}
 		control.bruceLeeEffectAnim = AnimClip("BruceLeeEffect", 3);
 		control.buddhaEffectAnim = AnimClip("BuddaEffect", 3);
 		control.balloonEffectAnim = AnimClip("BalloonUp", 2);
 		control.dizzyAnim = AnimClip("Dizzy", 2);
-		control.go_birdBG = Make("birdFlockBG", null, 0, 13);
-		Anims(control.go_birdBG, "FlockFly_1", "FlockFly_2", "FlockFly_3");
+		control.go_birdBG = Anims(Make("birdFlockBG", null, 0, 13), "FlockFly_1", "FlockFly_2", "FlockFly_3").gameObject;
 		string dragon = scene == 9 ? "MedusaAttack" : scene == 10 ? "DemonAttack" : "DragonAttack";
 		control.go_dragon = Make(dragon, null, -100, -4);
 		control.go_dragon.tag = "Dragon";
