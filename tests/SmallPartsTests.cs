@@ -110,7 +110,7 @@ public class SmallPartsTests
 			// The splash loads the menu after 6 s of game time, which would end the reports' coroutines: step only
 			// once the server has answered.
 			Play.Run("wait 0.025");
-			serving.Wait(TimeSpan.FromSeconds(20));
+			System.Threading.SpinWait.SpinUntil(() => serving.IsCompleted, TimeSpan.FromSeconds(20));
 			for (int i = 0; i < 200 && Play.log.FindAll(l => l.Contains("WWW ")).Count < 2; i++)
 			{
 				Play.Run("wait 0.025");

@@ -127,8 +127,6 @@ namespace UnityEngine
 			if (this.clip == null) this.clip = clip;
 		}
 
-		public bool Play() { return Play(clip.name); }
-
 		/// <summary>Stops the others; a state already playing goes on from where it is.</summary>
 		public bool Play(string animation)
 		{

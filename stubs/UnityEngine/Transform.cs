@@ -46,7 +46,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-		public int childCount { get { return children.Count; } }
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
