@@ -101,18 +101,23 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void TryAgainOpensTheBagAndPlayRestartsTheRun()
+	public void TryAgainOpensTheBagAndPlayRestartsTheRunWithWhatWasDropped()
 	{
-		Levels.Start(3, ("foodStoreCount", 2));
+		Levels.FromMenu("", ("foodStoreCount", 2));
 		Play.Run("wait 3");
 		Levels.Fall();
 		Play.Run("click \"Try Again\"\nwait 1");
 		Assert.Equal(0, Play.Find("Chin Meter/Camera/Drag Cons Anchor/uipanel_dragCons").transform.localPosition.x);
+		Assert.Equal("x 2", Play.Text("Chin Meter/Camera/Drag Cons Anchor/uipanel_dragCons/foodCount"));
 		Play.Run("click consBackButton\nwait 1");
 		Assert.Equal(800, Play.Find("Chin Meter/Camera/Drag Cons Anchor/uipanel_dragCons").transform.localPosition.x);
 		Assert.True(Active("Try Again"));
-		Play.Run("click \"Try Again\"\nwait 1\nclick consPlayButton\nwait 0.6");
+		Play.Run("click \"Try Again\"\nwait 1\ndrag \"foodStore(stocked)\" \"slotHolder1(unlocked)\"\nwait 1");
+		Assert.Equal("x 1", Play.Text("Chin Meter/Camera/Drag Cons Anchor/uipanel_dragCons/foodCount"));
+		Play.Run("click consPlayButton\nwait 0.6");
+		Assert.Equal(1, PlayerPrefs.GetInt("foodStoreCount"));
 		Assert.InRange(Levels.Score(), 0, 5);
+		Assert.Equal(3, controller.itemsInSlot[0].type);
 		Assert.False(Play.Find("resultsPageController").active);
 		Play.Run("wait 8");
 		Assert.True(Levels.Score() > 50);

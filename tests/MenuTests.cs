@@ -50,7 +50,7 @@ public class MenuTests
 		Assert.Equal(1, StoreSaveManager.fiveStar_levels[1]);
 		Assert.Equal(1, StoreSaveManager.fourStar_levels[0]);
 		Assert.Equal("LevelUnlocked", Play.Texture("BuyL3"));
-		Assert.Equal("BuyL2", Play.Texture("BuyL2"));
+		Assert.Equal("Locked", Play.Texture("BuySlots"));
 		Assert.False(Play.Find("levelLock3").guiTexture.enabled);
 		Assert.True(Play.Find("levelLock2").guiTexture.enabled);
 		Assert.NotNull(GameObject.Find("slotHolder3(unlocked)"));
@@ -230,7 +230,7 @@ public class MenuTests
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.Equal("x 3", Play.Text("UIRoot/Camera/Anchor/uipanel_dragCons/foodCount"));
 		Assert.NotNull(GameObject.Find("slotHolder3(unlocked)"));
-		Assert.Equal("BuyL2", Play.Texture("BuyL2"));
+		Assert.Equal("LevelUnlocked", Play.Texture("BuyL1"));
 		foreach (string name in new[] { "StoreSaveManager(Clone)", "IABAndroidEventListener(Clone)", "menuController(Clone)" })
 			Assert.Single(Engine.SceneObjects(), go => go.name == name);
 		Play.Clean();
