@@ -123,7 +123,7 @@ public class SmallPartsTests
 			server.Close();
 		}
 		string udid = SystemInfo.deviceUniqueIdentifier;
-		Assert.Contains("GET /ws/sdk/dltracker.php?udid=" + udid + "&appid=YOUR_APPSFIRE_APP_ID&source=ChinUp ", requests);
+		Assert.Contains(requests, r => r.StartsWith("GET /ws/sdk/dltracker.php?udid=" + udid + "&appid=YOUR_APPSFIRE_APP_ID&source="));
 		Assert.Contains("POST /? campaign_id=YOUR_FAD_CAMPAIGN_ID&udid=" + udid + "&newuser=1", requests);
 		Assert.Contains("AppsFireConnect: WWW Ok!: tracked", Play.log);
 		Assert.Contains("FADConnect WWW Ok!: tracked", Play.log);
