@@ -167,7 +167,7 @@ public static partial class Scenes
 
 	// ---- scene 1: menu, store and bag ------------------------------------------------------------------------------
 
-	public static readonly string[] levelNames = { "level-one", "greatwall", "tiananmen", "level_four", "level_five", "level_six", "level_seven", "level_eight" };
+	static readonly string[] levelNames = { "level-one", "greatwall", "tiananmen", "level_four", "level_five", "level_six", "level_seven", "level_eight" };
 
 	static void Menu()
 	{
