@@ -96,8 +96,9 @@ public static partial class Scenes
 			GameObject go = Body("firework", null, 30, "Untagged");
 			fireworksScript script = Add<fireworksScript>(go);
 			script.explosionLayers = blastLayers;
-			script.explosionPoint = Make("explosionPoint", go, 0, 2);
 			script.animationRoot = Anims(Make("animationRoot", go), "Shoot").gameObject;
+			// Stands for the end of the Shoot animation, which carries the rocket about 40 units up before it pops.
+			script.explosionPoint = Make("explosionPoint", script.animationRoot, 0, 40);
 			return go;
 		}) };
 		grenades = new[] { Prefab("Prefabs/Fireworks/holyGrenade", () =>
@@ -135,6 +136,7 @@ public static partial class Scenes
 		Make("LeftExtenderHost", platform, -0.5f, 0);
 		Make("RightExtenderHost", platform, 0.5f, 0);
 		controller control = Add<controller>(platform);
+		Add<gcscript>(platform);
 
 		ChinMeterScene();
 
@@ -192,6 +194,7 @@ public static partial class Scenes
 		control.obArrFireworksBG = fireworksBG;
 		control.explosionLayers = dropLayers;
 		control.pauseButton = Gui("pauseButton", null, 0.93f, 0.032f, 0.1f, 0.06f, 2).guiTexture;
+		Add<GuiRatioFixer>(control.pauseButton.gameObject);
 		control.readyButton = Gui("readyButton", null, 0.5f, 0.5f, 0, 0, 2).guiTexture;
 		control.goButton = Gui("goButton", null, 0.5f, 0.5f, 0, 0, 2).guiTexture;
 		foreach (string suit in new[] { "regularSuit", "bruceLeeSuit", "queensGuardSuit", "mimeSuit", "herculesSuit", "popeSuit", "slotLocked", "slotUnlocked", "starGrey", "starFill" })

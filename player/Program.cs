@@ -1,5 +1,5 @@
 // The start: plays an Android build on a 640 x 960 screen from scene 0 and turns typed commands into frames,
-// pointer input and engine-reported contacts (see shared/JOBS.md for the commands).
+// pointer input and engine-reported contacts (README lists the commands).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -168,6 +168,6 @@ public static class Program
 			+ " sprite=" + (sprite != null && sprite.spriteName != null ? sprite.spriteName : "-")
 			+ " texture=" + (texture != null && texture.texture != null ? texture.texture.name : "-")
 			+ " anim=" + (animation != null && animation.playing != null ? animation.playing : "-")
-			+ " pos=" + go.transform.localPosition;
+			+ " pos=" + go.transform.localPosition + " rot=" + go.transform.localEulerAngles + " scale=" + go.transform.localScale;
 	}
 }

@@ -173,6 +173,7 @@ public static partial class Scenes
 	{
 		MainCamera(0, 0, -10, 5);
 		Add<singletonController>(Make("singletonController", null));
+		Add<GuiRatioFixerMenu>(Make("ratioFixerMenu", null));
 
 		GameObject cam;
 		GameObject anchor = UiRoot("UIRoot", 0, out cam);
@@ -218,7 +219,7 @@ public static partial class Scenes
 		string[] stores = { "foodStore", "hatStore", "balloonStore" }, icons = { "roll", "hat", "balloonIcon" }, counts = { "foodCount", "hatCount", "balloonCount" };
 		for (int i = 0; i < 3; i++)
 		{
-			Sprite(stores[i], panel, -200 + 200 * i, 250, 100, icons[i], true);
+			Sprite(stores[i], panel, -200 + 200 * i, 250, 100, icons[i], true).atlas = ((GameObject)Resources.Load("Atlases/Prefabs/menuAtlas5")).GetComponent<UIAtlas>();
 			Label(counts[i], panel, -200 + 200 * i, 180, "x 0");
 		}
 		for (int i = 0; i < 4; i++)

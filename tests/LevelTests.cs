@@ -126,6 +126,18 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void TryAgainBagGivesBackABoughtItemSwappedOutOfItsSlot()
+	{
+		Levels.FromMenu("drag \"foodStore(stocked)\" \"slotHolder1(unlocked)\"", ("foodStoreCount", 2), ("hatStoreCount", 1));
+		Levels.Fall();
+		Play.Run("click \"Try Again\"\nwait 1");
+		Assert.Equal("roll", Play.Get<UISprite>("Chin Meter/Camera/Drag Cons Anchor/uipanel_dragCons/slotHolder1(unlocked)/icon").spriteName);
+		Play.Run("drag \"hatStore(stocked)\" \"slotHolder1(unlocked)\"\nwait 1");
+		Assert.Equal("x 2", Play.Text("Chin Meter/Camera/Drag Cons Anchor/uipanel_dragCons/foodCount"));
+		Play.Clean();
+	}
+
+	[Fact]
 	public void MainMenuReturnsBoughtItemsStillInTheBag()
 	{
 		Levels.FromMenu("drag \"balloonStore(stocked)\" \"slotHolder2(unlocked)\"", ("balloonStoreCount", 2));
@@ -221,6 +233,18 @@ public class LevelTests
 		Assert.Equal("slots unlocked", Play.Text("Slot3Text"));
 		Assert.False(controller.itemsInSlot[2].isLocked || controller.itemsInSlot[3].isLocked);
 		Assert.False(character.stationary);
+		Play.Clean();
+	}
+
+	[Fact]
+	public void HighScoreAlertPlaysPastTheStoredBestAndIsThenParked()
+	{
+		Levels.Start(3, ("Best Score 1", 100));
+		controller.height = 99;
+		Play.Run("wait 0.5");
+		Assert.True(Play.Find("Alert").animation.IsPlaying("HighScore"));
+		Play.Run("wait 1.5");
+		Assert.Equal(new Vector3(20, 20, 20), Play.Find("Alert").transform.position);
 		Play.Clean();
 	}
 

@@ -252,7 +252,7 @@ public class PowerUpTests
 	{
 		Levels.Start(6);
 		GameObject firework = Drop("firework(Clone)");
-		firework.transform.position = new Vector3(3, -8, 0);
+		firework.transform.position = new Vector3(3, -40, 0);
 		Play.Run("wait 1.5");
 		Assert.True(Chin.rigidbody.velocity.x < 0);
 		Play.Run("wait 2");

@@ -14,15 +14,13 @@ public class SmallPartsTests
 	[Fact]
 	public void RatioFixersScaleWidthByNativeOverScreenRatio()
 	{
-		Play.Boot(0);
-		var fixer = new GameObject("fixer");
-		fixer.AddComponent<GuiRatioFixer>();
-		var menuFixer = new GameObject("menuFixer");
-		menuFixer.AddComponent<GuiRatioFixerMenu>();
+		Play.Boot(1);
 		Play.Run("wait 0.05");
-		Assert.Equal(1.125f, fixer.transform.localScale.x, 4);
 		Assert.Equal(1.125f, GuiRatioFixerMenu.scale.x, 4);
-		Assert.Equal(Vector3.zero, menuFixer.transform.localScale);
+		Assert.Equal(Vector3.zero, Play.Find("ratioFixerMenu").transform.localScale);
+		Play.Boot(3);
+		Play.Run("wait 0.05");
+		Assert.Equal(0.1125f, Play.Find("pauseButton").transform.localScale.x, 4);
 		Play.Clean();
 	}
 
@@ -70,16 +68,11 @@ public class SmallPartsTests
 	public void ExtendersFollowTheirHostsAndTheViewportPointIsPrinted()
 	{
 		Levels.Start(3);
+		Assert.Contains("0.5\n0.234375", string.Join("\n", Play.log));
 		Play.Run("swipe 100 300");
 		Assert.Equal(Play.Find("Platform/LeftExtenderHost").transform.position, Play.Find("LeftExtender").transform.position);
 		Assert.Equal(Play.Find("Platform/RightExtenderHost").transform.eulerAngles, Play.Find("RightExtender").transform.eulerAngles);
 		Assert.NotEqual(Vector3.zero, Play.Find("RightExtender").transform.eulerAngles);
-
-		var marker = new GameObject("marker");
-		marker.transform.position = new Vector3(0, 2, 0);
-		marker.AddComponent<gcscript>();
-		Play.Run("wait 0.05");
-		Assert.Equal(new[] { "0.5", "0.5" }, Play.log.GetRange(Play.log.Count - 2, 2));
 		Play.Clean();
 	}
 
