@@ -217,9 +217,10 @@ public static partial class Scenes
 	{
 		GameObject panel = Make("uipanel_dragCons", anchor, x, 0);
 		string[] stores = { "foodStore", "hatStore", "balloonStore" }, icons = { "roll", "hat", "balloonIcon" }, counts = { "foodCount", "hatCount", "balloonCount" };
+		UIAtlas atlas = ((GameObject)Resources.Load("Atlases/Prefabs/menuAtlas5")).GetComponent<UIAtlas>();
 		for (int i = 0; i < 3; i++)
 		{
-			Sprite(stores[i], panel, -200 + 200 * i, 250, 100, icons[i], true).atlas = ((GameObject)Resources.Load("Atlases/Prefabs/menuAtlas5")).GetComponent<UIAtlas>();
+			Sprite(stores[i], panel, -200 + 200 * i, 250, 100, icons[i], true).atlas = atlas;
 			Label(counts[i], panel, -200 + 200 * i, 180, "x 0");
 		}
 		for (int i = 0; i < 4; i++)

@@ -126,8 +126,8 @@ public class iTween : MonoBehaviour
 	void Update()
 	{
 		elapsed += realTime ? Engine.frameTime : Time.deltaTime;
-		// Ends with a WaitForSeconds of the same length started on the same frame (the engine's rounding allowance).
-		float t = elapsed >= duration - 0.0001f ? 1 : Mathf.Clamp(elapsed / duration, 0, 1);
+		// Ends with a WaitForSeconds of the same length started on the same frame.
+		float t = elapsed >= duration - Engine.timeAllowance ? 1 : Mathf.Clamp(elapsed / duration, 0, 1);
 		Apply(t);
 		if (t >= 1) Finish(true);
 	}

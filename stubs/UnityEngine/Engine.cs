@@ -29,6 +29,8 @@ namespace UnityEngine
 	public static class Engine
 	{
 		public const float frameTime = 0.025f;
+		/// <summary>How far a sum of frame times may fall short of a length and still reach it (float rounding).</summary>
+		public const float timeAllowance = 0.0001f;
 		public static Action<string> log = Console.WriteLine;
 		public static Action<int> levelLoaded;
 
@@ -367,7 +369,7 @@ namespace UnityEngine
 			if (c.wait is Coroutine) return ((Coroutine)c.wait).done;
 			if (c.wait is WWW) return ((WWW)c.wait).isDone;
 			if (frame <= c.yieldFrame) return false;
-			if (c.wait is WaitForSeconds) return Time.time >= c.yieldTime + ((WaitForSeconds)c.wait).seconds - 0.0001f;
+			if (c.wait is WaitForSeconds) return Time.time >= c.yieldTime + ((WaitForSeconds)c.wait).seconds - timeAllowance;
 			return true;
 		}
 
