@@ -84,9 +84,9 @@ public class ConsumableDragInGame : MonoBehaviour {
 					StartCoroutine(setSlotIcon(theSlotSprite, cursor, dragHit));
 				}
 				
-				// Any hit other than an unlocked slot, or no hit at all, tweens the cursor back;
-				// clearCursor then restores the store icon.
-				if(!dragHit.transform.name.Contains("(unlocked)")){
+				// Any hit other than an unlocked slot, a release with nothing dragged, or no hit at all,
+				// tweens the cursor back; clearCursor then restores the store icon and the clicks.
+				if(!dragHit.transform.name.Contains("(unlocked)") || cursor.atlas == null){
 					iTween.MoveTo(cursor.gameObject, iTween.Hash("position", cachedPos, "time", .3f, "oncompletetarget", gameObject, "oncomplete", "clearCursor","easetype",iTween.EaseType.easeOutExpo));
 					iTween.ScaleTo(cursor.gameObject, iTween.Hash("scale", cachedScale, "time", .3f, "easetype", iTween.EaseType.easeOutExpo));
 				}

@@ -57,8 +57,8 @@ public class StoreSaveManager : MonoBehaviour {
 
     void Awake()
     { 
-		// Needs a camera tagged MainCamera in the first scene that has this object, or
-		// playSoundFromCam cannot play.
+		// Needs a camera tagged MainCamera in the first scene that has this object. That camera goes
+		// with its scene, so playSoundFromCam takes the current scene's main camera again.
 		audSrc_mainCam = Camera.main.GetComponent<AudioSource> ();
 		audClip_chaChing = (AudioClip) Resources.Load("chaching");
 		
@@ -191,6 +191,7 @@ public class StoreSaveManager : MonoBehaviour {
 	/// </summary>
 	public static void playSoundFromCam(AudioClip clip, float vol, bool isLoop){
 
+		StoreSaveManager.audSrc_mainCam = Camera.main.GetComponent<AudioSource> ();
 		StoreSaveManager.audSrc_mainCam.clip = clip;
 		StoreSaveManager.audSrc_mainCam.volume = vol;
 		StoreSaveManager.audSrc_mainCam.loop = isLoop;

@@ -730,7 +730,7 @@ public class character : MonoBehaviour
 	/// </summary>
 	void healthValueTo(float newValue)
 	{
-		if(health <= 0.25f && !powerUpFromFood)
+		if(health <= 0.25f && !powerUpFromFood && controller.findTypeInSlot(3) != -1)
 		{
 			powerUpFromFood = true;
 			int temp = controller.findTypeInSlot(3);

@@ -108,9 +108,9 @@ public class consumableDrag : MonoBehaviour {
 					StartCoroutine(setSlotIcon(theSlotSprite, cursor, dragHit));
 				}
 				
-				// Misses and locked slots animate the cursor back, and clearCursor restores the
-				// hidden store icon.
-				if(!dragHit.transform.name.Contains("(unlocked)")){
+				// Misses, locked slots and releases with nothing dragged animate the cursor back, and
+				// clearCursor restores the hidden store icon and the clicks.
+				if(!dragHit.transform.name.Contains("(unlocked)") || cursor.atlas == null){
 					iTween.MoveTo(cursor.gameObject, iTween.Hash("position", cachedPos, "time", .3f, "oncompletetarget", gameObject, "oncomplete", "clearCursor","easetype",iTween.EaseType.easeOutExpo));
 					iTween.ScaleTo(cursor.gameObject, iTween.Hash("scale", cachedScale, "time", .3f, "easetype", iTween.EaseType.easeOutExpo));
 				}

@@ -2254,6 +2254,12 @@ public class controller : MonoBehaviour {
         yield return new WaitForSeconds(wait);
         meshSosumi.renderer.material.mainTexture = regularSuit;
         bruceLeeEffect.SetActiveRecursively(false);
+        if(whatLevel == 7) {
+            queenGuardEffect.SetActiveRecursively(false);
+        }
+        if(whatLevel == 9) {
+            herculesEffect.SetActiveRecursively(false);
+        }
         if(whatLevel == 10) {
             popeEffect.SetActiveRecursively(false);
         }
@@ -2368,6 +2374,16 @@ public class controller : MonoBehaviour {
         if(teaShield != null) {
             teaShield.SetActiveRecursively(false);
         }
+        if(smokeShield != null) {
+            smokeShield.SetActiveRecursively(false);
+        }
+        if(greekShield != null) {
+            greekShield.SetActiveRecursively(false);
+        }
+        if(bibleEffect != null) {
+            bibleEffect.SetActiveRecursively(false);
+        }
+        buddhaShield.SetActiveRecursively(false);
         // The shield is parked below the character ready for its next use.
         bruceLeeShield.transform.position = new Vector3(0.078f, -4, -1);
         
@@ -2909,7 +2925,7 @@ public class controller : MonoBehaviour {
         
         if(type == 1) {
             character.sosumiStates = character.savedSosumiStates;
-            thisAudioSource.volume = 0.6f;
+            thisAudioSource.volume = volume;
             thisAudioSource.time = pausedClipPoint;
             thisAudioSource.Play();
             
@@ -2924,6 +2940,7 @@ public class controller : MonoBehaviour {
     //-------BeginPauseMenuUtilities ------
     
     void resumeFromPaused() {
+        backgroundPaused = false;
         TweenColor.Begin(darkScreenPanel.gameObject, 0.3f, new Color(1, 1, 1, 0));
         StartCoroutine(readyGoAnim(1));
         
@@ -3210,18 +3227,22 @@ public class controller : MonoBehaviour {
         }
     }
     
+    bool backgroundPaused = false;
+    
     /// <summary>
-    /// Backgrounding during play pauses the game, and returning resumes it with the ready/go
-    /// sequence. This is skipped in the macOS editor and while a menu is open.
+    /// Backgrounding during play pauses the game, and returning resumes it once with the ready/go
+    /// sequence, on whichever of the pause and focus messages comes first. This is skipped in the
+    /// macOS editor and while a menu is open.
     /// </summary>
     void OnApplicationPause(bool isPause) {
         if(Application.platform != RuntimePlatform.OSXEditor) {
             if(isPause && character.sosumiStates != character.characterStates.Menu) {
+                backgroundPaused = true;
                 allowTouch = false;
                 StartCoroutine(pausedActivate());
                 Debug.Log("Application is Background");
             }
-            else if(!isPause && !endGame && character.sosumiStates != character.characterStates.Menu) {
+            else if(!isPause && backgroundPaused && !endGame && character.sosumiStates != character.characterStates.Menu) {
                 resumeFromPaused();
                 Debug.Log("Application is Focus from Pause");
             }
@@ -3230,7 +3251,7 @@ public class controller : MonoBehaviour {
     
     void OnApplicationFocus(bool isFocus) {
         if(Application.platform != RuntimePlatform.OSXEditor) {
-            if(isFocus && !endGame && character.sosumiStates != character.characterStates.Menu) {
+            if(isFocus && backgroundPaused && !endGame && character.sosumiStates != character.characterStates.Menu) {
                 resumeFromPaused();
                 Debug.Log("Application is Focus from Background");
             }
@@ -3431,15 +3452,16 @@ public class controller : MonoBehaviour {
 				freeObject = queryHack.ElementAtOrDefault(new System.Random().Next() % queryHack.Count()).obj as GameObject;
 			}
 			
-			// When nothing matches, a random entry from the whole list is cloned and added to the
-			// pool, so the pool grows instead of returning null.
+			// When nothing matches, a random entry of the same layer and unlocked stage is cloned and
+			// added to the pool, so the pool grows instead of returning null.
 			if(queryHack.Count() == 0) {
-				int randomObject = UnityEngine.Random.Range(0, objList.Count());
+				var sameType = (from i in objList where i.obj.layer == type && i.stage <= currentStage select i).ToList();
+				int randomObject = UnityEngine.Random.Range(0, sameType.Count());
 				
-				freeObject = Instantiate(objList[randomObject].obj) as GameObject;
+				freeObject = Instantiate(sameType[randomObject].obj) as GameObject;
 				
 				
-				itemProgression newItemProgression = new itemProgression(freeObject, objList[randomObject].itemType, objList[randomObject].stage);
+				itemProgression newItemProgression = new itemProgression(freeObject, sameType[randomObject].itemType, sameType[randomObject].stage);
 				objList.Add(newItemProgression);
 			}
 			

@@ -169,6 +169,10 @@ public class LevelTests
 		Play.Run("resume\nwait 3.2");
 		Assert.Equal(1, Time.timeScale);
 		Assert.Contains("Application is Background", Play.log);
+		Assert.DoesNotContain("Application is Focus from Background", Play.log);
+		Engine.Broadcast("OnApplicationFocus", true);
+		Play.Run("wait 0.5");
+		Assert.Equal(Vector3.zero, Play.Find("readyButton").transform.localScale);
 		Play.Clean();
 	}
 

@@ -80,7 +80,7 @@ public class MenuTests
 		Assert.Equal(StoreSaveManager.powerUpValues.None, StoreSaveManager.slotValues[2]);
 		Assert.Equal(new Vector3(100, 100, 1), Play.Find("foodStore(stocked)").transform.localScale);
 
-		Play.Run("click reset\nwait 1");
+		Play.Run("click \"slotHolder1(unlocked)\"\nwait 1\nclick reset\nwait 1");
 		Assert.Equal("x 9", Play.Text("UIRoot/Camera/Anchor/uipanel_dragCons/foodCount"));
 		Assert.Equal(StoreSaveManager.powerUpValues.None, StoreSaveManager.slotValues[0]);
 		Play.Clean();
@@ -233,6 +233,10 @@ public class MenuTests
 		Assert.Equal("LevelUnlocked", Play.Texture("BuyL1"));
 		foreach (string name in new[] { "StoreSaveManager(Clone)", "IABAndroidEventListener(Clone)", "menuController(Clone)" })
 			Assert.Single(Engine.SceneObjects(), go => go.name == name);
+		ToBag();
+		Play.Run("click consStoreButton\nwait 1");
+		BuyPaid("Cons_FoodPack");
+		Assert.True(Camera.main.audio.isPlaying && Camera.main.audio.clip.name == "chaching");
 		Play.Clean();
 	}
 }

@@ -21,6 +21,18 @@ public class PowerUpTests
 		return go;
 	}
 
+	/// <summary>Level seven (scene 9) shows its own effect for the power and takes it away when the power ends.</summary>
+	static void LevelSevenEffectEndsWithThePower(string power, string effect, string lasts)
+	{
+		Levels.Start(9);
+		Hit(power, 5);
+		Play.Run("wait 0.1");
+		Assert.True(Play.Find(effect).active);
+		Play.Run("wait " + lasts);
+		Assert.False(Play.Find(effect).active);
+		Play.Clean();
+	}
+
 	static GameObject Chin { get { return Play.Find("Sosumi Parent"); } }
 
 	static string Playing { get { return Play.Find("Sosumi Parent/Sosumi").animation.playing; } }
@@ -78,6 +90,7 @@ public class PowerUpTests
 		Assert.False(controller.bruceLee);
 		Assert.Equal("regularSuit", Play.Find("Sosumi Parent/Sosumi/Mesh").renderer.material.mainTexture.name);
 		Play.Clean();
+		LevelSevenEffectEndsWithThePower("BruceLee(Clone)", "HerculesPower", "3.5");
 	}
 
 	[Fact]
@@ -96,8 +109,9 @@ public class PowerUpTests
 		Play.Run("wait 1.5");
 		Assert.InRange(controller.height - height, 200, 215);
 		Play.Run("wait 1.5");
-		Assert.False(character.invincible || controller.buddha || controller.buddhaShieldMesh.active);
+		Assert.False(character.invincible || controller.buddha || controller.buddhaShieldMesh.active || Play.Find("BuddhaShield").active);
 		Play.Clean();
+		LevelSevenEffectEndsWithThePower("Buddha(Clone)", "GreekShield", "8.5");
 	}
 
 	[Fact]
@@ -143,6 +157,19 @@ public class PowerUpTests
 		Play.Run("wait 0.5");
 		Assert.Equal(-1, controller.findTypeInSlot(3));
 		Assert.True(character.health >= 1);
+		Play.Clean();
+
+		// Below a quarter with no food stored, food stored later still saves the character.
+		Levels.FromMenu("");
+		character.health = 0.2f;
+		Hit("roll(Clone)", 5);
+		Play.Run("wait 0.6");
+		Hit("roll(Clone)", 5);
+		Play.Run("wait 1");
+		Damage(3);
+		Hit("pot_L1_S1(Clone)", 20);
+		Play.Run("wait 0.5");
+		Assert.Equal(-1, controller.findTypeInSlot(3));
 		Play.Clean();
 	}
 
