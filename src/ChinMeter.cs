@@ -72,18 +72,14 @@ public class ChinMeter : MonoBehaviour {
 	/// values[3] = 100, 50 maps to -17.5.
 	/// </summary>
 	public static float findPositionOnMeter (float[] values, int index){
-		float y = 0;
-		y = values[index] / values[3] * 545 - 290;
-		return y;
+		return values[index] / values[3] * 545 - 290;
 	}
 	
 	/// <summary>
 	/// Same mapping as the array overload, but against controller.scoreLevels[3].
 	/// </summary>
 	public static float findPositionOnMeter (float val){
-		float y = 0;
-		y = val / controller.scoreLevels[3] * 545 - 290;
-		return y;
+		return val / controller.scoreLevels[3] * 545 - 290;
 	}
 	
 	/// <summary>
@@ -245,7 +241,7 @@ public class ChinMeter : MonoBehaviour {
 	}
 	
 	public static bool isFirstHighNext(){
-		return firstHighNext ? true : false;
+		return firstHighNext;
 	}
 	
 	public static void setFirstHighNext(){

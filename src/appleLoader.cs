@@ -62,14 +62,11 @@ public class appleLoader : MonoBehaviour {
         // going while the object is active.
         if (Application.loadedLevel > 1) //if it's in game, wait until the game is over
         {
-            int count = 0;
-            
             while (!controller.endGame)
             {
                 // Real time is used so the spinner keeps turning even when Time.timeScale is 0.
                 timerDelta = Time.realtimeSinceStartup + 0.2f;
                 targetAngle += 30;
-                count++;
 
                 while(Time.realtimeSinceStartup < timerDelta){
                       yield return null;
@@ -78,12 +75,10 @@ public class appleLoader : MonoBehaviour {
         }
         else  //if it isnt in game, loop this thing until the load activated animation is over
         {
-            int count = 0;
             while (gameObject.active)
             {
                 timerDelta = Time.realtimeSinceStartup + 0.2f;
                 targetAngle += 30;
-                count++;
 
                 while (Time.realtimeSinceStartup < timerDelta)
                 {

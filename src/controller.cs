@@ -3424,7 +3424,7 @@ public class controller : MonoBehaviour {
 			
 			// Next() is never negative, so the modulo gives a valid index. With no free balloon,
 			// Count() is 0 and the modulo throws.
-			freeObject = queryHack.ElementAtOrDefault(new System.Random().Next() % queryHack.Count()).obj as GameObject;
+			freeObject = queryHack.ElementAtOrDefault(new System.Random().Next() % queryHack.Count()).obj;
 			freeObject.SetActiveRecursively(true);
 			freeObject.rigidbody.isKinematic = false;
 			freeObject.rigidbody.drag = 2f;
@@ -3449,7 +3449,7 @@ public class controller : MonoBehaviour {
 			freeObject = null;
 			
 			if(queryHack.Count() != 0) {
-				freeObject = queryHack.ElementAtOrDefault(new System.Random().Next() % queryHack.Count()).obj as GameObject;
+				freeObject = queryHack.ElementAtOrDefault(new System.Random().Next() % queryHack.Count()).obj;
 			}
 			
 			// When nothing matches, a random entry of the same layer and unlocked stage is cloned and
