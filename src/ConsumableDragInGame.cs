@@ -80,8 +80,8 @@ public class ConsumableDragInGame : MonoBehaviour {
 			if(Physics.Raycast(dragRay, out dragHit, 100)){
 				// cursor.atlas is only non-null while a drag from spriteExchange is in progress.
 				if(dragHit.transform.name.Contains("(unlocked)") && cursor.atlas != null){
-					itemSlot theSlotSprite = dragHit.transform.GetComponent<itemSlot>();
-					StartCoroutine(setSlotIcon(theSlotSprite, cursor, dragHit));
+					itemSlot theSlot = dragHit.transform.GetComponent<itemSlot>();
+					StartCoroutine(setSlotIcon(theSlot, cursor, dragHit));
 				}
 				
 				// Any hit other than an unlocked slot, a release with nothing dragged, or no hit at all,

@@ -104,8 +104,8 @@ public class consumableDrag : MonoBehaviour {
 				// A slot accepts the drop only if its name has "(unlocked)" and a drag is in
 				// progress.
 				if(dragHit.transform.name.Contains("(unlocked)") && cursor.atlas != null){
-					itemSlot theSlotSprite = dragHit.transform.GetComponent<itemSlot>();
-					StartCoroutine(setSlotIcon(theSlotSprite, cursor, dragHit));
+					itemSlot theSlot = dragHit.transform.GetComponent<itemSlot>();
+					StartCoroutine(setSlotIcon(theSlot, cursor, dragHit));
 				}
 				
 				// Misses, locked slots and releases with nothing dragged animate the cursor back, and

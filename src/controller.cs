@@ -3550,17 +3550,17 @@ public class controller : MonoBehaviour {
         public bool isLocked = true;
         
         /// <summary>
-        /// locked == 1 means unlocked. Every new slot starts empty and anchors at viewport x 0.125,
+        /// lockCode 1 means unlocked. Every new slot starts empty and anchors at viewport x 0.125,
         /// y 0.759.
         /// </summary>
-        public slotItem(GameObject bag, int locked, Texture2D txt1) {
+        public slotItem(GameObject bag, int lockCode, Texture2D lockedTexture) {
             backGround = bag;
-            if(locked == 1) {
+            if(lockCode == 1) {
                 isLocked = false;
             }
             else {
                 isLocked = true;
-                backGround.renderer.material.mainTexture = txt1;
+                backGround.renderer.material.mainTexture = lockedTexture;
             }
             type = 0;
             available = true;
