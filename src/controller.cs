@@ -2148,7 +2148,7 @@ public class controller : MonoBehaviour {
         
         iTween.ValueTo(thisGameObject, iTween.Hash("from", height, "to", height + amount, "time", time, "onupdate", "itweenHeightAnim", "oncomplete", "heightStopAnimate", "easetype", iTween.EaseType.linear));
         
-        iTween.ValueTo(ChinMeter.thisGameObject, iTween.Hash("from", ChinMeter.chinHeadMeter.transform.localPosition.y, "to", ChinMeter.chinHeadMeter.transform.localPosition.y + (ChinMeter.meterIncrement*200f), "onupdatetarget", thisGameObject, "onupdate", "itweenChinMeterAnim", "time", time, "easetype", iTween.EaseType.linear));
+        iTween.ValueTo(ChinMeter.thisGameObject, iTween.Hash("from", ChinMeter.chinHeadMeter.transform.localPosition.y, "to", ChinMeter.chinHeadMeter.transform.localPosition.y + (ChinMeter.meterIncrement*amount), "onupdatetarget", thisGameObject, "onupdate", "itweenChinMeterAnim", "time", time, "easetype", iTween.EaseType.linear));
     }
     
     void itweenHeightAnim(float newValue) {

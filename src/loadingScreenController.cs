@@ -34,7 +34,7 @@ public class loadingScreenController : MonoBehaviour {
 		
 		// Random.Range with integers leaves out the upper bound, so indexes 0 to 16 cover all 17
 		// tips.
-		tips.text = tipsArray[Random.Range(0,17)];
+		tips.text = tipsArray[Random.Range(0,tipsArray.Length)];
 
         StartCoroutine(bufferLoading());
 	}
