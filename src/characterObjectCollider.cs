@@ -2,9 +2,6 @@ using System.Collections;
 using UnityEngine;
 public class characterObjectCollider : MonoBehaviour
 {
-	/// <summary>
-	/// Called by name, presumably from an animation event, when the Bruce Lee power ends.
-	/// </summary>
 	public GameObject sosumiParent; //for bruceLee
 	public LayerMask explosionLayers;  //for bruceLee
 	int soundCache;
@@ -14,6 +11,9 @@ public class characterObjectCollider : MonoBehaviour
 		soundCache = PlayerPrefs.GetInt("Sound");	
 	}
 	
+	/// <summary>
+	/// Called by name, presumably from an animation event, when the Bruce Lee power ends.
+	/// </summary>
 	void bruceLeeExplodeAnim()
 	{
 		// The state goes back to Normal at once, but controller.bruceLee is cleared only after 0.5

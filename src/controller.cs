@@ -3283,7 +3283,7 @@ public class controller : MonoBehaviour {
         }
     }
         
-    //OBJECT POOLING RECYCLER -- Step 2 --------------------
+    //OBJECT POOLING RECYCLER --------------------
     public class objectRecycler {
 		
 		List<GameObject> objectList;
