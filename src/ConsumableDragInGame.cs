@@ -115,7 +115,7 @@ public class ConsumableDragInGame : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Runs as the iTween oncomplete target; the sprite name is a string, so renaming it breaks the
+	/// Runs as the iTween oncomplete target; the method name is a string, so renaming it breaks the
 	/// callback.
 	/// </summary>
 	void clearCursor(){
@@ -171,7 +171,7 @@ public class ConsumableDragInGame : MonoBehaviour {
 	public static void fillSlotsIfPurchase(controller.slotItem[] itemsInSlot){
 		for(int i = 0; i < 4; i++){
 			if(itemsInSlot[i].isPurchase){
-				itemSlots[i].updateIconInGame(findSpriteNameFromSlot(itemsInSlot[i].item.name));
+				itemSlots[i].updateIconInGame(findSpriteFromSlot(itemsInSlot[i].item.name));
 			}
 		}
 	}
@@ -179,7 +179,7 @@ public class ConsumableDragInGame : MonoBehaviour {
 	/// <summary>
 	/// Checks run in order and matches are case-sensitive; the first keyword found wins.
 	/// </summary>
-	static UISprite findSpriteNameFromSlot(string name){
+	static UISprite findSpriteFromSlot(string name){
 		
 		if(name.Contains("roll"))
 			return sprite_foodStore;
