@@ -9,8 +9,8 @@ public class UIAspectRatio : MonoBehaviour {
         // get the larger camera size and moved labels.
         if (Camera.main.aspect <= (0.625f))
         {
-            // Scene 1 is the store, scene 0 is the menu, and any other scene is treated as a game
-            // level with a "Chin Meter" camera.
+            // Scene 1 is the menu and store, scene 0 is the splash, and any other scene is treated as
+            // a game level with a "Chin Meter" camera.
             if (Application.loadedLevel == 1)
             { 
                 GameObject.Find("UIRoot/Camera").camera.orthographicSize = 1.08f;
